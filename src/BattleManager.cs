@@ -571,7 +571,7 @@ public class BattleManager : MonoBehaviour {
                     // least as many entries as zilpungGroupObj has children.
                     for (int i = 0; i < zilpungGroupObj.transform.childCount; i++)
                     {
-                        if(mainManager._dM.myPlayerData.placed_shuriken[i] > 0)
+                        if(mainManager._dM.myPlayerData.placed_shuriken[i] >= 0)
                         {
                             zilpungGroupObj.transform.GetChild(i).gameObject.SetActive(true);
                         }else

@@ -149,13 +149,13 @@ public class MonsterSpawner : MonoBehaviour
         }
 
         // Only the coroutine that finds the count at zero or below signals the end of spawning,
-        // through CountDieMonster(0).
+        // through CountDieMonster(-1), which counts no kill.
         if (spawningPoolCnt <= 0)
         {
             Debug.Log("SpawnEnd");
            
             spawningPool = false;
-            _battleM.CountDieMonster(0);
+            _battleM.CountDieMonster(-1);
         }
     }
 

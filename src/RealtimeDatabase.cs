@@ -25,6 +25,10 @@ public class RealtimeDatabase : MonoBehaviour {
         }
     }
 
+    void Start(){
+        DatabaseInit();
+    }
+
     public void WriteUserData(string userId, string json){
         databaseReference.Child("users").Child(userId).SetRawJsonValueAsync(json);
     }
