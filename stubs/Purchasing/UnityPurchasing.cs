@@ -12,32 +12,29 @@ namespace UnityEngine.Purchasing
     public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { PaymentDeclined }
-    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum InitializationFailureReason { }
 
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
     public static class GooglePlay { public const string Name = "GooglePlay"; }
 
-    public interface IPurchasingModule { }
-
-    public sealed class StandardPurchasingModule : IPurchasingModule
+    public sealed class StandardPurchasingModule
     {
         public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
     }
 
     // Store-specific product ids: { id, store } pairs.
-    public sealed class IDs : IEnumerable<KeyValuePair<string, string>>
+    public sealed class IDs : IEnumerable
     {
         readonly Dictionary<string, string> byStore = new Dictionary<string, string>();
         public void Add(string id, params string[] stores) { foreach (var s in stores) byStore[s] = id; }
         internal string For(string store) { return byStore.TryGetValue(store, out var id) ? id : null; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return byStore.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return byStore.GetEnumerator(); }
     }
 
     public sealed class ConfigurationBuilder
     {
         internal readonly List<Product> products = new List<Product>();
-        public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
@@ -92,16 +89,14 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    public interface IStoreExtension { }
-
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
     public static class UnityPurchasing
@@ -125,7 +120,7 @@ namespace UnityEngine.Purchasing
                 Engine.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
             }
 
-            public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
+            public T GetExtension<T>() { return this is T t ? t : default(T); }
 
             // Nothing was ever bought, so restoring finishes with no purchase to replay.
             public void RestoreTransactions(Action<bool> callback) { Engine.Post(() => callback(true)); }

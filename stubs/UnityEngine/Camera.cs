@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         internal static Camera cached;
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float aspect => (float)Screen.width / Screen.height;
 

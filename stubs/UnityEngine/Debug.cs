@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.LogSink?.Invoke(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Log(message);
     }
 }

@@ -81,7 +81,7 @@ namespace UnityEngine
             phase = 0;
             foreach (var b in behaviours.ToArray()) if (b.started && b.isActiveAndEnabled) b.Message("LateUpdate");
             Triggers();
-            foreach (var o in destroyQueue.ToArray()) if (o.destroyAt <= Time.time) { destroyQueue.Remove(o); o.DestroyNow(); }
+            foreach (var o in destroyQueue.ToArray()) { destroyQueue.Remove(o); o.DestroyNow(); }
             Input.EndFrame();
         }
 

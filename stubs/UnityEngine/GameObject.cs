@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -24,7 +23,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
@@ -83,13 +81,13 @@ namespace UnityEngine
             return c;
         }
 
-        // Like Unity's serializer: no null public/serialized array, List, string or [Serializable]-class field.
+        // Like Unity's serializer: no null public array, List, string or [Serializable]-class field.
         static void FillSerialized(object o, int depth)
         {
             for (var t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.GetValue(o) != null || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (f.GetValue(o) != null || f.IsInitOnly || !f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     var ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(string)) v = "";
@@ -104,13 +102,11 @@ namespace UnityEngine
                 }
         }
 
-        public void SendMessage(string methodName) => Send(methodName, null, false);
-        public void SendMessage(string methodName, object value) => Send(methodName, value, true);
-        void Send(string methodName, object value, bool hasArg)
+        public void SendMessage(string methodName)
         {
             bool found = false;
             foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb && mb.Message(methodName, value, hasArg)) found = true;
+                if (c is MonoBehaviour mb && mb.Message(methodName)) found = true;
             if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

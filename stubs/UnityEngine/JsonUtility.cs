@@ -1,4 +1,4 @@
-// Stand-in for Unity's JsonUtility (UnityEngine): public (and [SerializeField]) fields of Unity-serializable types, through Newtonsoft.Json.
+// Stand-in for Unity's JsonUtility (UnityEngine): public fields of Unity-serializable types, through Newtonsoft.Json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,12 +18,11 @@ namespace UnityEngine
             DateParseHandling = DateParseHandling.None,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             var sw = new StringWriter();
-            using (var w = new JsonTextWriter(sw) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None, Indentation = 4 })
+            using (var w = new JsonTextWriter(sw))
                 JsonSerializer.Create(settings).Serialize(w, obj);
             return sw.ToString();
         }
@@ -41,7 +40,7 @@ namespace UnityEngine
             {
                 var list = new List<MemberInfo>();
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && Supported(f.FieldType)) list.Add(f);
+                    if (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && Supported(f.FieldType)) list.Add(f);
                 return list;
             }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour (UnityEngine): messages by name, Invoke, coroutines and their yield instructions, script attributes.
+// Stand-in for Unity's MonoBehaviour (UnityEngine): messages by name, Invoke, coroutines and their yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,35 +52,22 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new InvokeTimer { owner = this, name = methodName, due = Time.time + time, rate = -1f });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new InvokeTimer { owner = this, name = methodName, due = Time.time + time, rate = repeatRate });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.name == methodName);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = null;
-            for (var t = GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-                m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return Begin((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
-        }
-        Coroutine Begin(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = this, routine = routine };
             Engine.coroutines.Add(co);
             co.Step();
             return co;
         }
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void StopCoroutine(IEnumerator routine) => Engine.coroutines.Find(c => c.owner == this && c.routine == routine)?.Stop();
-        public void StopCoroutine(string methodName) { foreach (var c in Engine.coroutines.FindAll(c => c.owner == this && c.methodName == methodName)) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in Engine.coroutines.FindAll(c => c.owner == this)) c.Stop(); }
     }
 
@@ -100,24 +87,21 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     // Scene loads and web requests finish at once here; a coroutine waiting on one goes on next frame.
-    public class AsyncOperation : YieldInstruction { }
+    public class AsyncOperation { }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         object waitFor;
         int frame, phase;
@@ -150,6 +134,4 @@ namespace UnityEngine
             if (ready) Step();
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 }

@@ -4,7 +4,7 @@ using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
-    public sealed class UnityWebRequest : IDisposable
+    public sealed class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         readonly string url;
@@ -16,14 +16,12 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation SendWebRequest()
         {
             try
             {
                 response = client.Send(new HttpRequestMessage(HttpMethod.Get, url));
-                downloadHandler.text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 if (!response.IsSuccessStatusCode)
                 {
                     isHttpError = true;
@@ -35,7 +33,7 @@ namespace UnityEngine.Networking
                 isNetworkError = true;
                 error = e is System.Threading.Tasks.TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
             }
-            return new UnityWebRequestAsyncOperation();
+            return new AsyncOperation();
         }
 
         public string GetResponseHeader(string name)
@@ -44,14 +42,5 @@ namespace UnityEngine.Networking
             if (response.Headers.TryGetValues(name, out var v) || response.Content.Headers.TryGetValues(name, out v)) return string.Join(", ", v);
             return null;
         }
-
-        public void Dispose() => response?.Dispose();
     }
-
-    public sealed class DownloadHandler
-    {
-        public string text { get; internal set; } = "";
-    }
-
-    public sealed class UnityWebRequestAsyncOperation : AsyncOperation { }
 }

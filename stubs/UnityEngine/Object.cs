@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        internal float destroyAt;
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
@@ -21,26 +20,19 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
         public override bool Equals(object o) => o is Object x ? this == x : o is null && destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (obj is null || obj.destroyed) return;
-            obj.destroyAt = Time.time + t;
             if (!Engine.destroyQueue.Contains(obj)) Engine.destroyQueue.Add(obj);
         }
         internal virtual void DestroyNow() => destroyed = true;
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, true, position);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, true, position);
+        public static T Instantiate<T>(T original) where T : Object => Clone(original);
 
-        static T Clone<T>(T original, Transform parent, bool placed, Vector3 position) where T : Object
+        static T Clone<T>(T original) where T : Object
         {
             var srcGo = original is Component c ? c.gameObject : original as GameObject;
             if (srcGo is null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -54,9 +46,7 @@ namespace UnityEngine
                     if (from is Behaviour b) ((Behaviour)pair.Value).enabledSelf = b.enabledSelf;
                 }
             go.name = srcGo.name + "(Clone)";
-            go.transform.SetParent(parent, false);
-            if (parent is null) go.transform.position = srcGo.transform.position;
-            if (placed) go.transform.position = position;
+            go.transform.position = srcGo.transform.position;
             go.building = false;
             go.Sync();
             return (T)map[original];

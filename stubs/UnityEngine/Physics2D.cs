@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger;
-        public Vector2 offset;
-        internal Vector2 center { get { var p = transform.position; var s = transform.lossyScale; return new Vector2(p.x + offset.x * s.x, p.y + offset.y * s.y); } }
+        internal Vector2 center { get { var p = transform.position; return new Vector2(p.x, p.y); } }
         internal abstract Vector2 half { get; }
         internal virtual float scaledRadius => -1f;
 

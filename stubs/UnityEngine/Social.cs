@@ -7,7 +7,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
     }
 
     public interface ISocialPlatform
@@ -31,7 +30,6 @@ namespace UnityEngine
         sealed class NoPlatform : ISocialPlatform, ILocalUser
         {
             public ILocalUser localUser => this;
-            public bool authenticated => false;
             public void Authenticate(Action<bool> callback) => Engine.Post(() => callback?.Invoke(false));
             public void ReportProgress(string achievementID, double progress, Action<bool> callback) => Engine.Post(() => callback?.Invoke(false));
             public void ReportScore(long score, string board, Action<bool> callback) => Engine.Post(() => callback?.Invoke(false));

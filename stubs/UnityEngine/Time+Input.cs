@@ -19,11 +19,11 @@ namespace UnityEngine
         internal static void Clear() { timeScale = 1f; deltaTime = 0f; time = 0f; frameCount = 0; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27, Space = 32 }
 
     public static class Input
     {
-        static bool down, up, held, nextDown, nextUp;
+        static bool down, up, nextDown, nextUp;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), nextKeys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
@@ -38,21 +38,17 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && (held || down);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
 
         // Start of a frame: what the host set becomes this frame's input.
         internal static void BeginFrame()
         {
             down = nextDown; up = nextUp; nextDown = nextUp = false;
-            if (down) held = true;
-            if (up) held = false;
             keys.Clear(); keys.UnionWith(nextKeys); nextKeys.Clear();
         }
         internal static void EndFrame() { down = up = false; keys.Clear(); }
-        internal static void Clear() { EndFrame(); held = nextDown = nextUp = false; nextKeys.Clear(); mousePosition = Vector3.zero; }
+        internal static void Clear() { EndFrame(); nextDown = nextUp = false; nextKeys.Clear(); mousePosition = Vector3.zero; }
     }
 
     public static class SleepTimeout

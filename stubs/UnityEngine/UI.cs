@@ -33,7 +33,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
@@ -46,10 +45,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Behaviour
-    {
-        public bool interactable = true;
-    }
+    public class Button : Behaviour { }
 
     public class ScrollRect : Behaviour
     {
