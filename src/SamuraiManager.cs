@@ -80,11 +80,6 @@ public class SamuraiManager : MonoBehaviour
             return;
         }
         strikeTimer = strikeTime;
-        GameObject d = Instantiate(_bM.dmgPrefab);
-        d.GetComponent<Damage>().dmgAmount = damage;
-        Vector3 hPos = targetPos;
-        hPos.z = -30;
-        d.transform.position = hPos;
-        target.UnderAttack(damage);
+        ShurikenNinja.HitWithNumber(_bM.dmgPrefab, target, damage);
     }
 }

@@ -280,12 +280,20 @@ public class ShurikenNinja : MonoBehaviour
                 break;
         }
 
-        GameObject d = Instantiate(critical ? _bM.cdmgPrefab : _bM.dmgPrefab);
-        d.GetComponent<Damage>().dmgAmount = damage;
+        HitWithNumber(critical ? _bM.cdmgPrefab : _bM.dmgPrefab, m_monster, damage);
+    }
+
+    /// <summary>
+    /// Damages the monster and shows the number m_dmgPrefab makes in front of it, as BattleManager
+    /// draws the lightning's number.
+    /// </summary>
+    public static void HitWithNumber(GameObject m_dmgPrefab, MonsterBasic m_monster, int m_damage)
+    {
+        GameObject d = Instantiate(m_dmgPrefab);
+        d.GetComponent<Damage>().dmgAmount = m_damage;
         Vector3 hPos = m_monster.transform.position;
-        // In front of the monster, as BattleManager draws the lightning's number.
         hPos.z = -30;
         d.transform.position = hPos;
-        m_monster.UnderAttack(damage);
+        m_monster.UnderAttack(m_damage);
     }
 }

@@ -30,12 +30,7 @@ public class ShurikenStorm : MonoBehaviour
             {
                 continue;
             }
-            GameObject d = Instantiate(dmgPrefab);
-            d.GetComponent<Damage>().dmgAmount = damage;
-            Vector3 hPos = mb.transform.position;
-            hPos.z = -30;
-            d.transform.position = hPos;
-            mb.UnderAttack(damage);
+            ShurikenNinja.HitWithNumber(dmgPrefab, mb, damage);
         }
         hitCnt++;
         if (hitCnt >= 3)

@@ -18,12 +18,7 @@ public class TimespaceNinja : MonoBehaviour
             {
                 continue;
             }
-            GameObject d = Instantiate(_bM.dmgPrefab);
-            d.GetComponent<Damage>().dmgAmount = m_damage;
-            Vector3 hPos = mb.transform.position;
-            hPos.z = -30;
-            d.transform.position = hPos;
-            mb.UnderAttack(m_damage);
+            ShurikenNinja.HitWithNumber(_bM.dmgPrefab, mb, m_damage);
         }
         Invoke("HideTimespace", showTime);
     }
