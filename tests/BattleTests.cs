@@ -99,6 +99,20 @@ public class BattleTests
     }
 
     [Fact]
+    public void FastSkillMarksEveryPlacedNinjaTheStartingShurikenToo()
+    {
+        using var host = Play.NewPlayer();
+        var p = host.Find<DataManager>().myPlayerData;
+        p.activeSkill[3] = 1;
+        p.passiveSkill[2] = 255;
+        var zilpung = host.Find<BattleManager>().zilpungGroupObj.transform;
+        host.Run(ToBattle + "\nwait 20\npress BattleManager CastingSkill 3");
+        Assert.Equal(0, p.placed_shuriken[0]);
+        Assert.True(zilpung.GetChild(0).gameObject.activeSelf);
+        Assert.False(zilpung.GetChild(1).gameObject.activeSelf);
+    }
+
+    [Fact]
     public void BossCallsItsPackAndItsDeathWins()
     {
         using var host = Play.NewPlayer();

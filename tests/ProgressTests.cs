@@ -73,6 +73,18 @@ public class ProgressTests
     }
 
     [Fact]
+    public void AnyMonsterQuestCountsEachKillOfABattleOnce()
+    {
+        // Slot 0 at part 0: "Defeat 50 of any monster" (999) in stages 101-200. The end of the spawning counts no kill.
+        using var host = Returning(p => At(p, 151));
+        var p = host.Find<DataManager>().myPlayerData;
+        host.Run("tap Pandaru\nwait 0.5\npress MainManager acceptQuest 0\npress MainManager hideQuestPanel\nwait 1\n" + Battle + "wait 60");
+        Assert.Equal(152, p.stage);
+        int spawned = host.Find<DataManager>().myStageData.stageSpawns[50].monsterSpawns.Sum(m => m.spawnCount);
+        Assert.Equal(spawned, p.questState[0].current_amount);
+    }
+
+    [Fact]
     public void TreasureRoomPanelAndAllStatPanelFollowOwnedTreasures()
     {
         using var host = Returning(p => { for (int i = 0; i < 12; i += 2) p.treasuresFlag[i] = true; });
