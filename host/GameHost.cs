@@ -189,9 +189,13 @@ public sealed class GameHost : IDisposable
         Engine.Frame();
     }
 
+    // The store's answers: only Purchaser.ProcessPurchase calls them, once the store has taken the money.
+    static readonly string[] StoreAnswers = { "buyJewelComplete", "buyStarterPackComplete", "buyRemovePackComplete", "buyGoldPackComplete" };
+
     // A UI button or input field: the public method is called in a frame whose mouse button goes up, before its Updates.
     void Press(string typeName, string methodName, string arg)
     {
+        if (typeName == "MainManager" && StoreAnswers.Contains(methodName)) { Write("not a button: MainManager." + methodName); return; }
         var c = Engine.Objects().OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.GetComponents<MonoBehaviour>())
             .FirstOrDefault(m => m.GetType().Name == typeName);
         if (c == null) { Write("no component: " + typeName); return; }
@@ -212,7 +216,7 @@ public sealed class GameHost : IDisposable
         });
     }
 
-    // The screen: every active object's non-empty text, with its path.
+    // The screen: each open panel or popup (an active object directly under Canvas) by its path, and every active object's non-empty text, with its path.
     void Show()
     {
         // Children the scripts made by index (GetChild past the last one) go by their index.
@@ -221,6 +225,7 @@ public sealed class GameHost : IDisposable
             if (!t.gameObject.activeSelf) return;
             string name = t.name == "GameObject" && t.parent != null ? t.parent.Cast<Transform>().ToList().IndexOf(t).ToString() : t.name;
             path = path == null ? name : path + "/" + name;
+            if (t.parent != null && t.parent.parent == null && t.parent.name == "Canvas") Write(path);
             foreach (var text in t.GetComponents<Text>())
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) Write(path + ": " + text.text.Replace("\n", "\\n"));
             foreach (Transform child in t) Visit(child, path);

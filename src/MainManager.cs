@@ -3949,8 +3949,7 @@ public class MainManager : MonoBehaviour
     public void showCouponReward(int m_gold_amount, int m_jewel_amount)
     {
 
-        if (currentQuestInform == null)
-            currentQuestInform = new QuestInform();
+        currentQuestInform = new QuestInform();
         currentQuestInform.reward_gold = m_gold_amount;
         currentQuestInform.reward_jewel = m_jewel_amount;
 

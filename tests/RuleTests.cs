@@ -290,6 +290,23 @@ public class RuleTests
         Assert.Equal("9,2,21", Common(1));
     }
 
+    // A coupon's reward is a record of its own: a quest shown before it keeps the table's reward. Slots 0 and 6
+    // share a record (1000 gold, 5 jewels); slot 6 pays it five times.
+    [Fact]
+    public void CouponRewardLeavesTheQuestRecordShownBeforeIt()
+    {
+        using var host = Play.NewPlayer();
+        var mm = host.Find<MainManager>();
+        var pd = host.Find<DataManager>().myPlayerData;
+        host.Run("press MainManager getRewardQuest 0\npress MainManager hideRewardPanel");
+        Frame(() => mm.showCouponReward(500, 7));
+        host.Run("press MainManager hideRewardPanel");
+        int gold = pd.gold, jewel = pd.jewel;
+        var shown = host.Run("press MainManager getRewardQuest 6\nshow\npress MainManager hideRewardPanel");
+        Assert.Contains("rewardGroupTr/0/1: 5000 골드", shown);
+        Assert.Equal((gold + 5000, jewel + 25), (pd.gold, pd.jewel));
+    }
+
     // An event's result id above 100 packs its reward: jewels id % 100, gold id / 10 * 10 from 200 on; below
     // 100 it names a picture (0-5 their own, 6-22 a shuriken, 23 on a skill).
     [Fact]
