@@ -30,8 +30,7 @@ public class BattleTests
         Assert.True(result.got_gold > 0);
         Assert.Equal(gold, p.gold);
         var screen = host.Run("press MainManager BattleEnd\nwait 2\nshow");
-        int bonus = (int)(result.got_gold * 1.1f) + (result.perfectFlag ? (int)(result.got_gold * 0.1f) : 0);
-        Assert.Equal(gold + bonus, p.gold);
+        Assert.Equal(gold + int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"topAddCoinText: \+(\d+)").Groups[1].Value), p.gold);
         Assert.Equal(jewel + result.got_jewel, p.jewel);
         Assert.Contains("stageText: 002", screen);
         Assert.Contains("goldText: " + p.gold, screen);

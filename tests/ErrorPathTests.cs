@@ -90,7 +90,7 @@ public class ErrorPathTests
     }
 
     // The store sells one thing at a time; a pack already owned is not offered to the store again; an unpaid
-    // answer grants nothing and frees the store for the next purchase.
+    // answer grants nothing and frees the store for the next purchase; the store's answers are no buttons.
     [Fact]
     public void PurchasesRefusedWhileBusyOwnedOrUnpaid()
     {
@@ -100,10 +100,13 @@ public class ErrorPathTests
         int Asked(string log) => log.Split("Purchasing product asychronously").Length - 1;
         int gold = pd.gold, jewel = pd.jewel;
 
-        var log = host.Run("press MainManager buyGoldPack 0\npress MainManager buyJewel 2\nwait 0.5");
+        var log = host.Run("press MainManager buyGoldPack 0\npress MainManager buyJewel 2");
+        Assert.True(mm.buyingProcessPanel.activeSelf);
+        log += host.Run("wait 0.5\npress MainManager buyGoldPackComplete");
         Assert.Equal(1, Asked(log));
         Assert.Contains("'goldpack_1'", log);
         Assert.Contains("OnPurchaseFailed", log);
+        Assert.Contains("not a button: MainManager.buyGoldPackComplete", log);
         Assert.Equal((gold, jewel, false), (pd.gold, pd.jewel, pd.goldPackPurchased[0]));
         Assert.False(mm.buyingProcessPanel.activeSelf);
 

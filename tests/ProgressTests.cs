@@ -4,26 +4,12 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Play;
 
 public class ProgressTests
 {
     const string Next = "press DialogManager DisplayNextSentence\nwait 1\n";
     const string Battle = "tap BattleBtn\nwait 0.5\npress MainManager BattleStart\n";
-
-    // A returning player whose save holds what `set` wrote: a new player is changed and saved to the database
-    // stand-in, then the game starts again on the same data folder and loads that save.
-    internal static GameHost Returning(Action<PlayerData> set, string dir = null)
-    {
-        dir = dir ?? Play.NewDir();
-        using (var first = Play.NewPlayer(dir))
-        {
-            set(first.Find<DataManager>().myPlayerData);
-            first.Run("press DataManager SaveJson");
-        }
-        var host = Play.Start("main", dir);
-        host.Run("wait 1\npress MainManager startBtnEvent\nwait 2");
-        return host;
-    }
 
     // A player at that stage with a strong shuriken on the wall (15 at level 200 hits for 17954) who already has
     // the achievements of the events behind it (Dangni, Kkakku, the samurai), as such a player's save holds them.

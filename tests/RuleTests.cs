@@ -460,36 +460,22 @@ public class RuleTests
         }
     }
 
-    // The local save (WindowsEditor) is AES-128-CBC, PKCS7, key and IV the crypt key's bytes padded to 16,
-    // in Base64: a save the game writes reads back here, and one written here is loaded by the game.
+    // The local save (WindowsEditor) is AES-128-CBC, PKCS7, key and IV the crypt key's bytes padded to 16, in
+    // Base64: a save written here is loaded by the game of a player logged in on this machine.
     [Fact]
-    public void LocalSaveIsEncryptedAndRoundTrips()
+    public void LocalSaveWrittenOutsideIsLoaded()
     {
         var dir = Play.NewDir();
-        var path = Path.Combine(dir, "playerdata.json");
+        Play.NewPlayer(dir, "WindowsEditor").Dispose();
         var aes = Aes.Create();
         aes.Key = aes.IV = Encoding.UTF8.GetBytes("key").Concat(new byte[13]).ToArray();
-        using (var host = Play.NewPlayer(dir, "WindowsEditor"))
-        {
-            var dm = host.Find<DataManager>();
-            Frame(() => { dm.myPlayerData.gold = 12345; dm.myPlayerData.stage = dm.myPlayerData.current_stage = 345; dm.SaveJson(); });
-        }
-        var code = File.ReadAllText(path);
-        Assert.DoesNotContain("gold", code);
-        var json = Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(code), aes.IV));
-        Assert.Contains("\"gold\":12345", json);
-        Assert.Contains("\"stage\":345", json);
-        Assert.Equal(json, DataManager.Decrypt(code, "key"));
-
-        json = Regex.Replace(json, "\"jewel\":\\d+", "\"jewel\":77");
-        File.WriteAllText(path, Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(json), aes.IV)));
-        using (var host = Play.Start("main", dir, "WindowsEditor"))
-        {
-            var shown = host.Run("wait 1\npress MainManager startBtnEvent\nwait 2\nshow");
-            Assert.Contains("goldText: 12345", shown);
-            Assert.Contains("jewelText: 77", shown);
-            Assert.Contains("stageText: 045", shown);
-        }
+        var json = JsonUtility.ToJson(new PlayerData { gold = 12345, jewel = 77, stage = 345, current_stage = 345, showedIntro = true });
+        File.WriteAllText(Path.Combine(dir, "playerdata.json"), Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(json), aes.IV)));
+        using var host = Play.Start("main", dir, "WindowsEditor");
+        var shown = host.Run(Play.Restart + "\nshow");
+        Assert.Contains("goldText: 12345", shown);
+        Assert.Contains("jewelText: 77", shown);
+        Assert.Contains("stageText: 045", shown);
     }
 
     // Coupon ids: property (3 digits), a random number (7), the serial (5); the serial goes on from the

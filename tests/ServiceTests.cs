@@ -11,18 +11,13 @@ public class ServiceTests
 {
     static string[] Lines(string output) => output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
 
+    // A paid purchase, as only a test's own call makes one (a buy from a run ends unpaid: ErrorPathTests).
     [Fact]
-    public void StorePurchaseEndsUnpaidAndIsGrantedOnceWhenPaid()
+    public void StorePurchaseIsGrantedOnceWhenPaid()
     {
         using var host = Play.NewPlayer();
         var p = host.Find<DataManager>().myPlayerData;
-        var buying = host.FindObject("buyingProcessPanel");
-        host.Run("tap GoldStore\nwait 0.5\npress MainManager buyGoldPack 0");
-        Assert.True(buying.activeSelf);
-        Assert.Contains("OnPurchaseFailed", host.Run("wait 0.5"));
-        Assert.False(buying.activeSelf);
-        Assert.Equal((300, 5, false), (p.gold, p.jewel, p.goldPackPurchased[0]));
-
+        host.Run("tap GoldStore\nwait 0.5");
         var store = host.Find<Purchaser>();
         Engine.Frame(() => store.ProcessPurchase(new PurchaseEventArgs(new Product("goldpack_1", "tx-1"))));
         Assert.Equal((150300, 35, true), (p.gold, p.jewel, p.goldPackPurchased[0]));
@@ -37,7 +32,7 @@ public class ServiceTests
     [Fact]
     public void AdsPayTheAdMonsterTheResultBonusAndTheWallRepair()
     {
-        using var host = ProgressTests.Returning(p => p.current_defensep = 10);
+        using var host = Play.Returning(p => p.current_defensep = 10);
         var p = host.Find<DataManager>().myPlayerData;
         Assert.Contains("성벽 피해 상황 50/50", host.Run("tap DefenseStore\nwait 0.5\npress MainManager repairDefenseWallAds\nwait 0.5\nshow"));
         Assert.Equal((50, 300), (p.current_defensep, p.gold));
@@ -106,7 +101,7 @@ public class ServiceTests
         Play.NewPlayer(dir).Dispose();
         using (var host = Play.Start("main", dir, offline: true))
         {
-            Assert.Contains("Canvas/AlertPanel/2: 네트워크 연결을 확인하세요..", Lines(host.Run("wait 1\npress MainManager startBtnEvent\nwait 2\nshow")));
+            Assert.Contains("Canvas/AlertPanel/2: 네트워크 연결을 확인하세요..", Lines(host.Run(Play.Restart + "\nshow")));
             Assert.False(host.FindObject("playPanel").activeSelf);
         }
         using (var host = Play.Start("main", dir))
@@ -138,7 +133,7 @@ public class ServiceTests
     public void GafSceneAnswersSpace()
     {
         using var host = Play.Start("gaf", offline: true);
-        Assert.DoesNotContain("'Main'", host.Run("wait 0.5"));
-        Assert.Contains("Scene 'Main' couldn't be loaded", host.Run("key Space\nwait 0.1"));
+        Assert.DoesNotContain("no scene named Main", host.Run("wait 0.5"));
+        Assert.Contains("no scene named Main", host.Run("key Space\nwait 0.1"));
     }
 }

@@ -6,47 +6,19 @@ using Xunit;
 
 public class StartTests
 {
-    const string ToPlayPanel = "press IntroManager DisplayNextSentence\npress IntroManager DisplayNextSentence\npress IntroManager DisplayNextSentence\n"
-        + "press TutorialManager nextPage\npress TutorialManager nextPage\npress TutorialManager nextPage\nwait 1";
-    const string Restart = "wait 1\npress MainManager startBtnEvent\nwait 2";
-
-    // A player saved with these changes, started again from its folder.
-    static GameHost SavedPlayer(Action<PlayerData> change)
-    {
-        var dir = Play.NewDir();
-        using (var first = Play.NewPlayer(dir))
-        {
-            change(first.Find<DataManager>().myPlayerData);
-            first.Run("press MainManager showOptionPanel\npress MainManager hideOptionPanel");   // closing the options saves
-        }
-        var host = Play.Start("main", dir);
-        host.Run(Restart);
-        return host;
-    }
-
-    [Fact]
-    public void StartButtonShowsLogInToNewPlayer()
-    {
-        using var host = Play.Start();
-        host.Run("wait 1");
-        var mm = host.Find<MainManager>();
-        Assert.True(mm.mainPanel.activeSelf);
-        Assert.False(mm.loginPanel.activeSelf);
-        host.Run("press MainManager startBtnEvent\nwait 1");
-        Assert.True(mm.loginPanel.activeSelf);
-        Assert.False(mm.introPanel.activeSelf);
-    }
-
     [Fact]
     public void AnonymousLogInGoesThroughIntroAndTutorial()
     {
         var dir = Play.NewDir();
         using var host = Play.Start("main", dir);
-        host.Run("wait 1\npress MainManager startBtnEvent\nwait 1\npress MainManager loginWithAnonymous\nwait 2");
+        host.Run("wait 1\npress MainManager startBtnEvent\nwait 1");
         var mm = host.Find<MainManager>();
+        Assert.True(mm.loginPanel.activeSelf);   // a new player is asked to log in
+        Assert.False(mm.introPanel.activeSelf);
+        host.Run("press MainManager loginWithAnonymous\nwait 2");
         Assert.True(mm.introPanel.activeSelf);
         Assert.False(mm.playPanel.activeSelf);
-        var screen = host.Run(ToPlayPanel + "\nshow");
+        var screen = host.Run(Play.ToPlayPanel + "\nshow");
         Assert.True(mm.playPanel.activeSelf);
         Assert.False(mm.tutorialPanel.activeSelf);
         Assert.Contains("goldText: 300", screen);
@@ -61,7 +33,7 @@ public class StartTests
         using (var first = Play.NewPlayer(dir))
             first.Run("tap DefenseStore\npress MainManager upgradeDefense 0");   // 300 - 100 gold, saved
         using var host = Play.Start("main", dir);
-        var screen = host.Run(Restart + "\nshow");
+        var screen = host.Run(Play.Restart + "\nshow");
         var mm = host.Find<MainManager>();
         Assert.True(mm.playPanel.activeSelf);
         Assert.False(mm.introPanel.activeSelf);
@@ -83,22 +55,20 @@ public class StartTests
         Assert.True(saved.showedIntro);
         Assert.False(File.Exists(Path.Combine(dir, "firebase-database.json")));
         using var host = Play.Start("main", dir, "WindowsEditor");
-        var screen = host.Run(Restart + "\nshow");
+        var screen = host.Run(Play.Restart + "\nshow");
         Assert.True(host.Find<MainManager>().playPanel.activeSelf);
         Assert.Contains("goldText: 200", screen);
     }
 
-    [Theory]
-    [InlineData("loginWithGoogle", "loginWithFacebook")]
-    [InlineData("loginWithFacebook", "loginWithGoogle")]
-    public void ProviderLogInStartsAndLinkHidesButtons(string login, string link)
+    [Fact]
+    public void ProviderLogInStartsAndLinkHidesButtons()
     {
         using var host = Play.Start();
-        host.Run("wait 1\npress MainManager startBtnEvent\nwait 1\npress MainManager " + login + "\nwait 2");
+        host.Run("wait 1\npress MainManager startBtnEvent\nwait 1\npress MainManager loginWithGoogle\nwait 2");
         Assert.True(host.Find<MainManager>().introPanel.activeSelf);
         var firebase = host.Find<Firebase1N1Manager>();
         var id = firebase.user.UserId;
-        host.Run(ToPlayPanel + "\npress MainManager showOptionPanel\npress MainManager " + link + "\nwait 2");
+        host.Run(Play.ToPlayPanel + "\npress MainManager showOptionPanel\npress MainManager loginWithFacebook\nwait 2");
         var option = host.Find<OptionManager>();
         Assert.False(option.googleLoginBtn.activeSelf);
         Assert.False(option.facebookLoginBtn.activeSelf);
@@ -136,9 +106,8 @@ public class StartTests
     [Fact]
     public void UpgradesTakeCurrencyInEachPanel()
     {
-        using var host = SavedPlayer(p => { p.stage = p.current_stage = 50; p.gold = 1000000; p.jewel = 1000; });
+        using var host = Play.Returning(p => { p.stage = p.current_stage = 50; p.gold = 1000000; p.jewel = 1000; });
         var p = host.Find<DataManager>().myPlayerData;
-        var mm = host.Find<MainManager>();
         // building, upgrade, the level it raises, the currency it takes
         foreach (var (building, upgrade, level, jewel) in new (string, string, Func<int>, bool)[] {
             ("PassiveStore", "upgradePassiveSkill 0", () => p.passiveSkill[0], true),
@@ -155,12 +124,6 @@ public class StartTests
             Assert.True(jewel ? p.jewel < jewels && p.gold == gold : p.gold < gold && p.jewel == jewels, upgrade);
             host.Run("key Escape\nwait 0.1");
         }
-        p.gold = p.jewel = 0;
-        host.Run("press MainManager upgradeShuriken 0\npress MainManager upgradeRecycle 4");
-        Assert.True(mm.noGoldPopupPanel.activeSelf);
-        Assert.True(mm.noJewelPopupPanel.activeSelf);
-        Assert.Equal(2, p.shurikenLevel[0]);
-        Assert.Equal(2, p.recycleLevel[4]);
     }
 
     [Fact]

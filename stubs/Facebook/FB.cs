@@ -4,8 +4,6 @@
 // runs. Answers come through Engine.Post.
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -44,13 +42,11 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            string userId = Hash("facebook:" + Environment.UserName).Substring(0, 16);
-            var token = new AccessToken { TokenString = "EAA" + Hash("token:" + userId) };
+            string userId = Sha256.Hex("facebook:" + Environment.UserName).Substring(0, 16);
+            var token = new AccessToken { TokenString = Sha256.Hex("token:" + userId) };
             Debug.Log("Facebook: log in " + userId + " (" + string.Join(",", permissions) + ")");
             Engine.Post(() => callback(new LoginResult { AccessToken = token }));
         }
-
-        static string Hash(string text) { return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant(); }
 
         sealed class LoginResult : ILoginResult
         {

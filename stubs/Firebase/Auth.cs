@@ -5,8 +5,6 @@
 // with completed tasks.
 using System;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -40,8 +38,8 @@ namespace Firebase.Auth
             JObject state = FirebaseAuth.Load();
             string error = FirebaseAuth.Check(credential);
             string owner = (string)state["accounts"][credential.Account];
-            if (error == null && (string)state["user"]?["uid"] != UserId) error = "This user is not signed in.";
-            if (error == null && owner != null && owner != UserId) error = "This credential is already associated with a different user account.";
+            if (error == null && (string)state["user"]?["uid"] != UserId) error = "this user is not the one signed in";
+            if (error == null && owner != null && owner != UserId) error = "this account belongs to another user";
             if (error != null) return Task.FromException<FirebaseUser>(new InvalidOperationException(error));
             state["accounts"][credential.Account] = UserId;
             state["user"]["anonymous"] = false;
@@ -110,13 +108,13 @@ namespace Firebase.Auth
 
         internal static string Check(Credential credential)
         {
-            return string.IsNullOrEmpty(credential?.token) ? "The supplied auth credential is malformed or has expired." : null;
+            return string.IsNullOrEmpty(credential?.token) ? "the credential holds no token" : null;
         }
 
         // A user id of 28 characters, as Firebase's are, derived from the given text.
         static string Id(string text)
         {
-            return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).Substring(0, 28).ToLowerInvariant();
+            return Sha256.Hex(text).Substring(0, 28);
         }
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "firebase-auth.json"); } }

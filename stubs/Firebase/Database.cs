@@ -22,9 +22,7 @@ namespace Firebase.Database
 
         internal static JObject Load()
         {
-            if (!File.Exists(FilePath)) return new JObject();
-            using (var reader = new JsonTextReader(new StringReader(File.ReadAllText(FilePath))) { DateParseHandling = DateParseHandling.None })
-                return JObject.Load(reader);
+            return File.Exists(FilePath) ? (JObject)Parse(File.ReadAllText(FilePath)) : new JObject();
         }
 
         internal static void Save(JObject root)

@@ -3,8 +3,6 @@
 // are logged and accepted, and a server auth code for the Firebase credential is given after
 // sign-in. Answers come through Engine.Post.
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -40,12 +38,12 @@ namespace GooglePlayGames
         // Derived from the player (this machine's user), so the same player gets the same Firebase account.
         public string GetServerAuthCode()
         {
-            return user.authenticated ? "4/" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("playgames:" + Environment.UserName))).ToLowerInvariant() : null;
+            return user.authenticated ? Sha256.Hex("playgames:" + Environment.UserName) : null;
         }
 
         sealed class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
+            internal bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (UnityEngine): AudioSource keeps its play state and settings; nothing is heard.
+// Stand-in for Unity's audio (UnityEngine): AudioSource keeps its settings; nothing is heard.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object { }
@@ -8,9 +8,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
         public bool mute;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Pause() { }
+        public void Stop() { }
     }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         internal static Camera cached;
         public float orthographicSize = 5f;
-        public float aspect => (float)Screen.width / Screen.height;
+        float aspect => (float)Screen.width / Screen.height;
 
         // The first active camera tagged MainCamera; in a scene that has none, one is made at (0, 0, -10).
         public static Camera main

@@ -12,7 +12,7 @@ namespace UnityEngine
         public static float frameTime = 1f / 30f;
         public static Action<string> LogSink = Console.WriteLine;
         public static bool QuitRequested;
-        public static event Action Resetting;
+        internal static event Action Resetting;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -39,7 +39,7 @@ namespace UnityEngine
 
         public static void Frame(Action beforeUpdate = null) => RunOnScheduler(() => Body(beforeUpdate));
 
-        public static void Post(Action callback) { lock (posted) posted.Add(callback); }
+        internal static void Post(Action callback) { lock (posted) posted.Add(callback); }
 
         public static List<GameObject> Objects() => objects.FindAll(g => !g.destroyed);
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject (UnityEngine): components, activation (Awake/OnEnable/OnDisable), SendMessage, the scene-less GetComponent rule.
+// Stand-in for Unity's GameObject (UnityEngine): components, activation (Awake/OnEnable/OnDisable), the scene-less GetComponent rule.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -100,14 +100,6 @@ namespace UnityEngine
                     }
                     if (v != null) f.SetValue(o, v);
                 }
-        }
-
-        public void SendMessage(string methodName)
-        {
-            bool found = false;
-            foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb && mb.Message(methodName)) found = true;
-            if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         internal override void DestroyNow()

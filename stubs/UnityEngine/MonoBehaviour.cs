@@ -52,13 +52,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new InvokeTimer { owner = this, name = methodName, due = Time.time + time, rate = -1f });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new InvokeTimer { owner = this, name = methodName, due = Time.time + time, rate = repeatRate });
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("no coroutine on '" + name + "': the object is inactive");
                 return null;
             }
             var co = new Coroutine { owner = this, routine = routine };
@@ -82,7 +81,7 @@ namespace UnityEngine
             while (Time.time >= due && Engine.invokes.Contains(this))
             {
                 if (rate <= 0f) Engine.invokes.Remove(this); else due += rate;
-                if (!owner.Message(name)) Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called.");
+                if (!owner.Message(name)) Debug.LogError("no method " + owner.GetType().Name + "." + name + " to invoke");
             }
         }
     }

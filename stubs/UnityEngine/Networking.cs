@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
             catch (Exception e)
             {
                 isNetworkError = true;
-                error = e is System.Threading.Tasks.TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
+                error = e is System.Threading.Tasks.TaskCanceledException ? "no answer in time" : "no server answered";
             }
             return new AsyncOperation();
         }

@@ -35,7 +35,7 @@ namespace UnityEngine
         static T Clone<T>(T original) where T : Object
         {
             var srcGo = original is Component c ? c.gameObject : original as GameObject;
-            if (srcGo is null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (srcGo is null) throw new ArgumentException("nothing to copy");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var go = CopyTree(srcGo, map);
             foreach (var o in map.Values) if (o is GameObject g && g != go) g.building = false;

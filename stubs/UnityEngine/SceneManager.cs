@@ -25,7 +25,7 @@ namespace UnityEngine.SceneManagement
 
         static void Request(int i, string what)
         {
-            if (i < 0) Debug.LogError("Scene '" + what + "' couldn't be loaded because it has not been added to the build settings");
+            if (i < 0) Debug.LogError("no scene named " + what);
             else pending = scenes[i];
         }
 
