@@ -196,8 +196,7 @@ public sealed class GameHost : IDisposable
     void Press(string typeName, string methodName, string arg)
     {
         if (typeName == "MainManager" && StoreAnswers.Contains(methodName)) { Write("not a button: MainManager." + methodName); return; }
-        var c = Engine.Objects().OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.GetComponents<MonoBehaviour>())
-            .FirstOrDefault(m => m.GetType().Name == typeName);
+        var c = Components(typeof(MonoBehaviour)).FirstOrDefault(m => m.GetType().Name == typeName);
         if (c == null) { Write("no component: " + typeName); return; }
         var method = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
