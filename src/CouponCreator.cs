@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Firebase;
 using Firebase.Unity.Editor;
 using Firebase.Database;
+using Firebase.Extensions;
 
 /// <summary>
 /// Record stored under coupons/&lt;id&gt;. use_id starts as "empty".
@@ -43,7 +44,8 @@ public class CouponCreater : MonoBehaviour
 
     private CouponInform currentCouponInform;
 
-    private int coupon_latest_num;
+    // -1 until the stored serial is read.
+    private int coupon_latest_num = -1;
 
 
     public void DatabaseInit()
@@ -75,12 +77,12 @@ public class CouponCreater : MonoBehaviour
     {
         // Reads the stored serial so that new IDs continue from it.
         FirebaseDatabase.DefaultInstance
-     .GetReference("coupon_latest_num").GetValueAsync().ContinueWith(task1 =>
+     .GetReference("coupon_latest_num").GetValueAsync().ContinueWithOnMainThread(task1 =>
      {
-         if (task1.IsCompleted)
+         if (task1.IsCompleted && !task1.IsFaulted && !task1.IsCanceled)
          {
-             // Parsed through its string form, so the key must hold an integer.
-             coupon_latest_num = Convert.ToInt32(task1.Result.Value.ToString());
+             // A missing key (no coupon made yet) reads as 0.
+             coupon_latest_num = Convert.ToInt32(task1.Result.Value);
              tempText.text = coupon_latest_num.ToString();
          }
          else
@@ -98,6 +100,9 @@ public class CouponCreater : MonoBehaviour
         int gold = Convert.ToInt32(goldText.text);
         int jewel = Convert.ToInt32(jewelText.text);
         int property = Convert.ToInt32(propertyText.text);
+        // Without the stored serial, the batch would reuse serials and write back a lower one.
+        if (coupon_latest_num < 0)
+            return;
         currentCouponInform = new CouponInform(gold, jewel);
         string jsonStr = JsonUtility.ToJson(currentCouponInform);
         // Every coupon in a batch shares the same gold/jewel JSON. Only the ID differs.

@@ -29,7 +29,7 @@ public class FadeOutUIFont : MonoBehaviour {
         cTime += Time.deltaTime;
         if (cTime < delayTime)
             return;
-        myText.color = new Color(myText.color.r, myText.color.g, myText.color.b, 1 - (cTime / hideTime));
+        myText.color = new Color(myText.color.r, myText.color.g, myText.color.b, 1 - ((cTime - delayTime) / (hideTime - delayTime)));
         if (cTime >= hideTime)
         {
             gameObject.SetActive(false);

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Facebook.Unity;
 using Firebase.Analytics;
 using Firebase.Auth;
+using Firebase.Extensions;
 using GooglePlayGames;
 using UnityEngine;
 
@@ -76,7 +77,7 @@ public class Firebase1N1Manager : MonoBehaviour
 
     void loginTask( Task<FirebaseUser> m_task )
     {
-        m_task.ContinueWith( task =>
+        m_task.ContinueWithOnMainThread( task =>
         {
             if( task.IsCanceled || task.IsFaulted )
             {

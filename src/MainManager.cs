@@ -2220,9 +2220,9 @@ public class MainManager : MonoBehaviour
         buyingProcess = true;
         buyingProcessPanel.SetActive( buyingProcess );
         currentSelectedCashIndex = targetNum;
-        Invoke( "buyRemovePack" , 0.1f );
+        Invoke( "buyRemovePack2" , 0.1f );
     }
-    void buyRemovePack()
+    void buyRemovePack2()
     {
         if( currentSelectedCashIndex == 0 )
         {
@@ -2791,7 +2791,7 @@ public class MainManager : MonoBehaviour
                     //viewarea
                     if( currentLevel == 0 )
                     {
-                        activeGroupTr.GetChild( i ).GetChild( 4 ).GetComponent<Text>().text = "선택한 영역에 수리검이 <color=#dd3900>3</color>초동안 소나기처럼 쏟아진다.\n초당 공격력 <color=#dd3900>60</color>, 기력 소모 <color=#dd3900>8<color>";
+                        activeGroupTr.GetChild( i ).GetChild( 4 ).GetComponent<Text>().text = "선택한 영역에 수리검이 <color=#dd3900>3</color>초동안 소나기처럼 쏟아진다.\n초당 공격력 <color=#dd3900>60</color>, 기력 소모 <color=#dd3900>8</color>";
                     }
                     else
                     {

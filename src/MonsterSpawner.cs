@@ -148,9 +148,9 @@ public class MonsterSpawner : MonoBehaviour
             yield return new WaitForSeconds((msInform.interval * interval_low_rate));
         }
 
-        // Only the coroutine that finds the count at zero or below signals the end of spawning,
+        // Only the first coroutine that finds the count at zero or below signals the end of spawning,
         // through CountDieMonster(-1), which counts no kill.
-        if (spawningPoolCnt <= 0)
+        if (spawningPool && spawningPoolCnt <= 0)
         {
             Debug.Log("SpawnEnd");
            

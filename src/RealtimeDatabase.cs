@@ -1,4 +1,5 @@
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Unity.Editor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -40,7 +41,7 @@ public class RealtimeDatabase : MonoBehaviour {
         FirebaseDatabase.DefaultInstance
             .GetReference("users")
             .Child(userId)
-            .GetValueAsync().ContinueWith(task => {
+            .GetValueAsync().ContinueWithOnMainThread(task => {
                 if (task.IsFaulted) {
                     // Handle the error...
                     Debug.LogError("Faulted.. ReadUserData");
@@ -110,7 +111,7 @@ public class RealtimeDatabase : MonoBehaviour {
         FirebaseDatabase.DefaultInstance
             .GetReference("coupons")
             .Child(m_coupon_id)
-            .GetValueAsync().ContinueWith(task => {
+            .GetValueAsync().ContinueWithOnMainThread(task => {
                 if (task.IsCompleted && !task.IsFaulted && !task.IsCanceled) {
                     // Do something with snapshot...
                     snapshot = task.Result;

@@ -34,6 +34,8 @@ public class BattleTests
         Assert.Equal(jewel + result.got_jewel, p.jewel);
         Assert.Contains("stageText: 002", screen);
         Assert.Contains("goldText: " + p.gold, screen);
+        host.Run("wait 2.7");   // shown for about 3.7 s: the +N fades from full after its 3.5 s delay
+        Assert.InRange(host.Find<MainManager>().topAddCoinText.color.a, 0.5f, 1f);
     }
 
     [Fact]

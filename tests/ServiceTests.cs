@@ -64,7 +64,11 @@ public class ServiceTests
         var dir = Play.NewDir();
         string id;
         using (var tool = Play.Start("coupon", dir, offline: true))
-            id = Regex.Match(tool.Run("type propertyText 12\ntype goldText 700\ntype jewelText 7\ntype countText 1\npress CouponCreater MakeCoupon"), @"\b\d{15}\b").Value;
+        {
+            var made = tool.Run("wait 0.1\nshow\ntype propertyText 12\ntype goldText 700\ntype jewelText 7\ntype countText 1\npress CouponCreater MakeCoupon");
+            Assert.Contains("tempText: 0", made);   // no serial stored yet: it starts at 0
+            id = Regex.Match(made, @"\b\d{15}\b").Value;
+        }
         using var host = Play.NewPlayer(dir);
         var p = host.Find<DataManager>().myPlayerData;
         var reward = Lines(host.Run("press RealtimeDatabase CouponValidCheck " + id + "\nwait 0.1\nshow\npress MainManager hideRewardPanel"));

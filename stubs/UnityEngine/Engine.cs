@@ -21,6 +21,7 @@ namespace UnityEngine
         internal static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
         static readonly List<Action> posted = new List<Action>();
         static readonly FrameScheduler scheduler = new FrameScheduler();
+        internal static TaskScheduler MainThread => scheduler;
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         internal static int phase; // 8 while invokes/coroutines run
         internal static bool deferring; // a scene builder is running: objects wake after it
